@@ -1,0 +1,1 @@
+CREATE TABLE SupportFiles (FileType TEXT PRIMARY KEY, FileName TEXT NOT NULL);
