@@ -35,7 +35,7 @@ namespace Zensaro.Common.Interfaces.XML
                 new XAttribute("WorkflowScript", workflowScript),
                 new XAttribute("AnalysisType", setting.AnalysisType ?? string.Empty),
                 new XAttribute("SubmitTime", setting.SubmitTime));
-            foreach (KeyValuePair<string, string> item in setting.Settings ?? new List<KeyValuePair<string, string>>())
+            foreach (KeyValuePair<string, string> item in setting.Settings)
             {
                 element.Add(new XElement("Setting", new XAttribute("Key", item.Key), new XAttribute("Value", item.Value)));
             }
