@@ -60,6 +60,11 @@ namespace ExecutionSDK.Tests
                 var saved = folder.SavedSettings(input)["dx.wfs"];
                 Assert.Equal("regions.bed", saved[IxmelorResource.UserSettingCytoRegionsFileKey]);
                 Assert.Equal("overlap.map", saved[IxmelorResource.UserSettingOverlapMapFileKey]);
+
+                input.ParamValues.Clear();
+                wcm = new WCMCytoDxSingleSample();
+                Assert.True(wcm.CreateWorkflow(input), wcm.ErrMsg);
+                Assert.False(wcm.WFStepParams.WorkflowParams.ContainsKey(IxmelorResource.UserSettingOverlapMapFileKey));
             }
         }
 

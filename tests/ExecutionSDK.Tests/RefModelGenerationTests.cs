@@ -70,6 +70,12 @@ namespace ExecutionSDK.Tests
                 wcm = new WCMCytoRefModelGeneration();
                 Assert.False(wcm.CreateWorkflow(RefModelInput(folder, "false", "gender=male")));
                 Assert.Contains("failed", wcm.ErrMsg);
+
+                CytoInputParameters input = RefModelInput(folder, CelGenderStub(), "gender=male");
+                input.Table.Columns[0].IsOptional = true;
+                wcm = new WCMCytoRefModelGeneration();
+                Assert.False(wcm.CreateWorkflow(input));
+                Assert.StartsWith("No input column holds the source files", wcm.ErrMsg);
             }
         }
     }

@@ -46,10 +46,16 @@ namespace Zensaro.WorkflowFramework
             WFStepParams.WorkflowParams.Add("LogFile", FormatATPLogFileName(string.Empty));
 
             // Add User's cyto regions file
-            WFStepParams.WorkflowParams.Add(IxmelorResource.UserSettingCytoRegionsFileKey,  WFInputParams.ParamValues[IxmelorResource.UserSettingCytoRegionsFileKey]);
+            if (WFInputParams.ParamValues.ContainsKey(IxmelorResource.UserSettingCytoRegionsFileKey))
+            {
+                WFStepParams.WorkflowParams.Add(IxmelorResource.UserSettingCytoRegionsFileKey,  WFInputParams.ParamValues[IxmelorResource.UserSettingCytoRegionsFileKey]);
+            }
 
             // Add user's Overlap map file.
-            WFStepParams.WorkflowParams.Add(IxmelorResource.UserSettingOverlapMapFileKey,  WFInputParams.ParamValues[IxmelorResource.UserSettingOverlapMapFileKey]);
+            if (WFInputParams.ParamValues.ContainsKey(IxmelorResource.UserSettingOverlapMapFileKey))
+            {
+                WFStepParams.WorkflowParams.Add(IxmelorResource.UserSettingOverlapMapFileKey,  WFInputParams.ParamValues[IxmelorResource.UserSettingOverlapMapFileKey]);
+            }
 
 
             WFStepParams.SourceFilesDataSource = "CEL_LOCAL.CEL";

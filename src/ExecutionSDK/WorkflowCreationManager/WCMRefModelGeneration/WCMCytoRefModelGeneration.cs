@@ -48,7 +48,7 @@ namespace Zensaro.WorkflowFramework
                 Path.Combine(new string[] { WFStepParams.AptAnalysisParams["reference-output"] }));
 
             // set the wild card pattern for the source data files.
-            var columnInformation = WFInputParams.Table.Columns.First(c => (c.ColumnType == ColumnType.SourceFileName && !c.IsOptional));
+            var columnInformation = WFInputParams.Table.Columns.FirstOrDefault(c => (c.ColumnType == ColumnType.SourceFileName && !c.IsOptional));
             if (columnInformation != null)
             {
                 WFStepParams.SourceFilesDataSource = columnInformation.ColumnName + columnInformation.Extensions.FirstOrDefault();
