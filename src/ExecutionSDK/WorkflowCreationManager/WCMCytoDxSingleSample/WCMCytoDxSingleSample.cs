@@ -330,7 +330,7 @@ namespace Zensaro.WorkflowFramework
                 }
 
                 setting.Settings = settings;
-                ((IConfigurationCommomn)settingSupport).ConfigurationFile = ((CytoInputParameters)inputParams).UserSettingsFile;
+                ((IConfigurationCommon)settingSupport).ConfigurationFile = ((CytoInputParameters)inputParams).UserSettingsFile;
                 settingSupport.SetParameters(setting);
 
             }

@@ -101,7 +101,7 @@ namespace Zensaro.WorkflowFramework
                 }
 
                 setting.Settings = settings;
-                ((IConfigurationCommomn)settingSupport).ConfigurationFile = cytoParams.UserSettingsFile;
+                ((IConfigurationCommon)settingSupport).ConfigurationFile = cytoParams.UserSettingsFile;
                 settingSupport.SetParameters(setting);
 
             }

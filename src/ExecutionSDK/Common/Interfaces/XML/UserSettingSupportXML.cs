@@ -10,7 +10,7 @@ namespace Zensaro.Common.Interfaces.XML
     /// <summary>
     /// Saves the user's settings into an XML file: one UserSetting element for each array type and workflow script.
     /// </summary>
-    public class UserSettingSupportXML : IUserSettingSupport, IConfigurationCommomn
+    public class UserSettingSupportXML : IUserSettingSupport, IConfigurationCommon
     {
         /// <summary>
         /// The path of the XML file.

@@ -3,7 +3,7 @@ namespace Zensaro.Common.Interfaces.Data
     /// <summary>
     /// A store kept in a configuration file.
     /// </summary>
-    public interface IConfigurationCommomn
+    public interface IConfigurationCommon
     {
         /// <summary>
         /// The path of the configuration file.
