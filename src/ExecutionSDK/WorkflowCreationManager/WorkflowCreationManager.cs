@@ -79,7 +79,7 @@ namespace Zensaro.WorkflowFramework
         /// </summary>
         /// <param name="suffix">added to the file name before its extension</param>
         /// <returns>the log file path</returns>
-        protected string FormatATPLogFileName(string suffix)
+        protected string FormatAPTLogFileName(string suffix)
         {
             return Path.Combine(WFStepParams.LogPath, Path.GetFileNameWithoutExtension(WFStepParams.WorkflowScriptName) + "_APT" + suffix + ".log");
         }

@@ -43,7 +43,7 @@ namespace Zensaro.WorkflowFramework
             WFStepParams.AptAnalysisParams.Add("analysis-files-path", WFStepParams.LibraryPath);
 
             //Load the LOGFile name of the apt-sdk step
-            WFStepParams.WorkflowParams.Add("LogFile", FormatATPLogFileName(string.Empty));
+            WFStepParams.WorkflowParams.Add("LogFile", FormatAPTLogFileName(string.Empty));
 
             // Add User's cyto regions file
             if (WFInputParams.ParamValues.ContainsKey(IxmelorResource.UserSettingCytoRegionsFileKey))

@@ -31,7 +31,7 @@ namespace Zensaro.WorkflowFramework
             WFStepParams.AptAnalysisParams.Add("reference-file", ((CytoInputParameters)WFInputParams).RefModelFile);
 
             //Load the LOGFile name of the apt-sdk step
-            WFStepParams.WorkflowParams.Add("LogFile", FormatATPLogFileName(string.Empty));
+            WFStepParams.WorkflowParams.Add("LogFile", FormatAPTLogFileName(string.Empty));
 
             return true;
         }
