@@ -166,7 +166,6 @@ namespace Zensaro.WorkflowFramework
             if (InitWorkflowScriptDBAccess())
             {
                 Dictionary<string, string> fileItemDictionary = new Dictionary<string, string>();
-                string key = string.Empty;
 
                 // get the list of support files
                 if (_wfScriptDB.GetSupportFiles(ref fileItemDictionary))
@@ -252,8 +251,8 @@ namespace Zensaro.WorkflowFramework
                 return false;
             }
 
-            Dictionary<string, Exception> afvAfiles;
-            bool valid = AFVLib.IsValid(_afvFile, out afvAfiles);
+            Dictionary<string, Exception> afvFiles;
+            bool valid = AFVLib.IsValid(_afvFile, out afvFiles);
 
             string logPre = WFStepParams.WorkflowScriptName + ":" + MethodBase.GetCurrentMethod().Name + ": ";
             if (!valid)
@@ -261,18 +260,18 @@ namespace Zensaro.WorkflowFramework
                 bool hasErr = false;
                 string nl = "\n\r";
                 ErrMsg = "The workflow could not be created because the following issues were detected:";
-                foreach (string p in afvAfiles.Keys)
+                foreach (string p in afvFiles.Keys)
                 {
                     hasErr = true;
-                    if (afvAfiles[p] != null)
+                    if (afvFiles[p] != null)
                     {
-                        if (afvAfiles[p].Message.Contains("Hash"))
+                        if (afvFiles[p].Message.Contains("Hash"))
                         {
                             ErrMsg = ErrMsg + nl + string.Format(Properties.Resources.AFVHashErrMsg, p);
                         }
                         else
                         {
-                            ErrMsg = ErrMsg + nl + afvAfiles[p].Message;
+                            ErrMsg = ErrMsg + nl + afvFiles[p].Message;
                         }
 
                     }
@@ -280,7 +279,7 @@ namespace Zensaro.WorkflowFramework
                 }
                 if (!hasErr)
                 {
-                    ErrMsg = ErrMsg = ErrMsg + nl + string.Format("The file {0} could not be read.", _afvFile);
+                    ErrMsg = ErrMsg + nl + string.Format("The file {0} could not be read.", _afvFile);
                 }
                 string logMsg = logPre + ErrMsg;
                 Logger.Write(logMsg, Category.Exception, Severity.Error);
@@ -330,7 +329,7 @@ namespace Zensaro.WorkflowFramework
                 }
 
                 setting.Settings = settings;
-                ((IConfigurationCommon)settingSupport).ConfigurationFile = ((CytoInputParameters)inputParams).UserSettingsFile;
+                ((IConfigurationCommon)settingSupport).ConfigurationFile = cytoParams.UserSettingsFile;
                 settingSupport.SetParameters(setting);
 
             }
