@@ -73,7 +73,7 @@ namespace Zensaro.WorkflowFramework
         /// <returns>true if no errors</returns>
         protected override bool OnRunPreWorkflowJobs(List<JobItem> preWorkflowJobs)
         {
-            WFStepParams wfsp = ((WFStepParams)WFStepParams).DeepCopy();
+            WFStepParams wfsp = WFStepParams.DeepCopy();
 
             if (preWorkflowJobs.Count != 1)
             {
