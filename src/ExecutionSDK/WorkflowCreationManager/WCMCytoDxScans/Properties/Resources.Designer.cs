@@ -48,7 +48,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The file for the result set of AFV is corrupted or inproperly configured. The hash value of this file doesn&apos;t match one specified.  Contact Zensaro support, for a reconfigured version of this file.  The file is (0).
+        ///   Looks up a localized string similar to The file for the result set of AFV is corrupted or inproperly configured. The hash value of this file doesn&apos;t match one specified.  Contact Zensaro support, for a reconfigured version of this file.  The file is {0}.
         /// </summary>
         internal static string AFVHashErrMsg {
             get {
@@ -57,7 +57,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Workflow (0) folder could not be created.
+        ///   Looks up a localized string similar to Workflow {0} folder could not be created.
         /// </summary>
         internal static string FolderCreationFailed {
             get {
@@ -111,7 +111,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to  (0) exceeds Windows maximum path length..
+        ///   Looks up a localized string similar to  {0} exceeds Windows maximum path length..
         /// </summary>
         internal static string RefModelFileNameTooLong {
             get {
@@ -156,7 +156,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - (0).
+        ///   Looks up a localized string similar to {0} - {1}.
         /// </summary>
         internal static string WorkflowDisplayName {
             get {
@@ -165,7 +165,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The workflow could not be created.  (0).
+        ///   Looks up a localized string similar to The workflow could not be created.  {0}.
         /// </summary>
         internal static string WorkflowNotCreated {
             get {
@@ -174,7 +174,7 @@ namespace Zensaro.WorkflowFramework.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to An error occurred while creating analysis input file.  (0).
+        ///   Looks up a localized string similar to An error occurred while creating analysis input file.  {0}.
         /// </summary>
         internal static string WorkflowScriptFailure {
             get {
